@@ -191,6 +191,8 @@ namespace BRITEREX.ModelEx
                 }
                 catch (Exception)
                 {
+                    // An invalid path clears all three, so no later Load or Save uses the old one.
+                    _FullPath = _DirectoryName = _FileName = null;
                     DefaultFileNames();
                     
                 }
@@ -284,23 +286,34 @@ namespace BRITEREX.ModelEx
                 String d = (useFullPath) ? FullPath : FileName;
                 GraphicsStream g;
                 SurfaceDescription s;
+                int pitch;
                 // Only mip level 0, the full-size image, is read, both here and in the description
-                // below.
-                g = texture.LockRectangle(0, LockFlags.ReadOnly);
+                // below. Only the 32-bit formats lie in memory as the bitmap reads them, so any
+                // other, such as a compressed one, is not saved.
                 s = texture.GetLevelDescription(0);
-                // The row stride assumes 4 bytes per pixel. A 256-wide level gives 256 * 4 = 1024
-                // bytes per row.
-                Bitmap bitmap = new Bitmap(s.Width, s.Height, s.Width * 4, PixelFormat.Format32bppArgb, g.InternalData);
-                texture.UnlockRectangle(0);
-                // The directory is created from DirectoryName even when useFullPath is false and
-                // the file goes to a bare name.
-                if (!Directory.Exists(DirectoryName))
+                if (s.Format != Format.A8R8G8B8 && s.Format != Format.X8R8G8B8) { return false; }
+                g = texture.LockRectangle(0, LockFlags.ReadOnly, out pitch);
+                try
                 {
-                    Directory.CreateDirectory(DirectoryName);
-                }
+                    // Each row takes the pitch that the lock gives, which may be padded past
+                    // Width * 4. The bitmap reads the locked pixels, so the unlock waits for the save.
+                    using (Bitmap bitmap = new Bitmap(s.Width, s.Height, pitch, PixelFormat.Format32bppArgb, g.InternalData))
+                    {
+                        // The directory is created from DirectoryName even when useFullPath is false and
+                        // the file goes to a bare name. With no DirectoryName, the file goes where the path says.
+                        if (!String.IsNullOrEmpty(DirectoryName) && !Directory.Exists(DirectoryName))
+                        {
+                            Directory.CreateDirectory(DirectoryName);
+                        }
 
-                // The file is always written as PNG, whatever extension the path carries.
-                bitmap.Save(d, ImageFormat.Png);
+                        // The file is always written as PNG, whatever extension the path carries.
+                        bitmap.Save(d, ImageFormat.Png);
+                    }
+                }
+                finally
+                {
+                    texture.UnlockRectangle(0);
+                }
             }
             catch (Exception) { return false; }
             return true;

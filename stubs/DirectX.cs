@@ -1,7 +1,8 @@
 // A stand-in for Managed DirectX (Direct3D 9), which runs only on Windows and no registry serves.
 // It holds just the members that src/ExtendedTexture.cs calls. A texture keeps its level 0 as
-// 32-bit ARGB pixels in memory that it owns, rows of Width * 4 bytes, as System.Drawing lays
-// out Format32bppArgb; nothing is drawn and no device is used.
+// A8R8G8B8 pixels, laid out as System.Drawing's Format32bppArgb but with each row padded to a
+// multiple of 16 bytes, as a device may pad it. A lock hands out a copy that only lives until
+// the unlock; nothing is drawn and no device is used.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -53,10 +54,31 @@ namespace Microsoft.DirectX.Direct3D
     }
 
     /// <summary>
-    /// The size of a texture level.
+    /// The layout of a texture's pixels.
+    /// </summary>
+    public enum Format
+    {
+        /// <summary>
+        /// 32 bits a pixel: blue, green, red and alpha bytes.
+        /// </summary>
+        A8R8G8B8,
+
+        /// <summary>
+        /// 32 bits a pixel: blue, green and red bytes and one unused byte.
+        /// </summary>
+        X8R8G8B8
+    }
+
+    /// <summary>
+    /// The size and format of a texture level.
     /// </summary>
     public struct SurfaceDescription
     {
+        /// <summary>
+        /// The layout of the pixels.
+        /// </summary>
+        public Format Format;
+
         /// <summary>
         /// The width in pixels.
         /// </summary>
@@ -69,35 +91,28 @@ namespace Microsoft.DirectX.Direct3D
     }
 
     /// <summary>
-    /// A texture with a single level of 32-bit ARGB pixels.
+    /// A texture with a single level of A8R8G8B8 pixels.
     /// </summary>
     public class Texture
     {
         private readonly SurfaceDescription description;
-        private readonly IntPtr pixels;
+        private readonly int pitch;
+        private readonly byte[] pixels;
+        private IntPtr locked;
 
         private Texture(Bitmap bitmap)
         {
-            description = new SurfaceDescription { Width = bitmap.Width, Height = bitmap.Height };
+            description = new SurfaceDescription { Format = Format.A8R8G8B8, Width = bitmap.Width, Height = bitmap.Height };
             int rowBytes = description.Width * 4;
-            pixels = Marshal.AllocHGlobal(rowBytes * description.Height);
+            pitch = (rowBytes + 15) / 16 * 16;
+            pixels = new byte[pitch * description.Height];
             BitmapData data = bitmap.LockBits(new Rectangle(0, 0, description.Width, description.Height),
                 ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-            byte[] row = new byte[rowBytes];
             for (int y = 0; y < description.Height; y++)
             {
-                Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, rowBytes);
-                Marshal.Copy(row, 0, pixels + y * rowBytes, rowBytes);
+                Marshal.Copy(data.Scan0 + y * data.Stride, pixels, y * pitch, rowBytes);
             }
             bitmap.UnlockBits(data);
-        }
-
-        /// <summary>
-        /// Frees the pixels.
-        /// </summary>
-        ~Texture()
-        {
-            Marshal.FreeHGlobal(pixels);
         }
 
         /// <summary>
@@ -109,22 +124,26 @@ namespace Microsoft.DirectX.Direct3D
         }
 
         /// <summary>
-        /// Locks a level and hands out the address of its pixels, which stays valid while the texture lives.
+        /// Locks a level and hands out a copy of its pixels and the bytes a row takes, valid until the unlock.
         /// </summary>
-        public GraphicsStream LockRectangle(int level, LockFlags flags)
+        public GraphicsStream LockRectangle(int level, LockFlags flags, out int pitch)
         {
-            return new GraphicsStream { InternalData = pixels };
+            pitch = this.pitch;
+            locked = Marshal.AllocHGlobal(pixels.Length);
+            Marshal.Copy(pixels, 0, locked, pixels.Length);
+            return new GraphicsStream { InternalData = locked };
         }
 
         /// <summary>
-        /// Unlocks a level.
+        /// Unlocks a level and frees the copy that the lock handed out.
         /// </summary>
         public void UnlockRectangle(int level)
         {
+            Marshal.FreeHGlobal(locked);
         }
 
         /// <summary>
-        /// The size of a level.
+        /// The size and format of a level.
         /// </summary>
         public SurfaceDescription GetLevelDescription(int level)
         {

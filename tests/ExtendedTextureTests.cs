@@ -98,6 +98,11 @@ public class ExtendedTextureTests : IDisposable
         }
         Assert.True(t.Save(device, dir));
         AssertSamplePixels(Path.Combine(dir, "out.png"));
+
+        ExtendedTexture bare = new ExtendedTexture { texture = t.texture, FullPath = "bare.png" };
+        Assert.True(bare.Save(device, true));
+        AssertSamplePixels(bare.FullPath);
+        File.Delete(bare.FullPath);
     }
 
     [Fact]
