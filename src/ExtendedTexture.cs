@@ -292,6 +292,13 @@ namespace BRITEREX.ModelEx
                 // other, such as a compressed one, is not saved.
                 s = texture.GetLevelDescription(0);
                 if (s.Format != Format.A8R8G8B8 && s.Format != Format.X8R8G8B8) { return false; }
+                // The directory is created from DirectoryName even when useFullPath is false and
+                // the file goes to a bare name. With no DirectoryName, the file goes where the path says.
+                if (!String.IsNullOrEmpty(DirectoryName) && !Directory.Exists(DirectoryName))
+                {
+                    Directory.CreateDirectory(DirectoryName);
+                }
+
                 g = texture.LockRectangle(0, LockFlags.ReadOnly, out pitch);
                 try
                 {
@@ -299,13 +306,6 @@ namespace BRITEREX.ModelEx
                     // Width * 4. The bitmap reads the locked pixels, so the unlock waits for the save.
                     using (Bitmap bitmap = new Bitmap(s.Width, s.Height, pitch, PixelFormat.Format32bppArgb, g.InternalData))
                     {
-                        // The directory is created from DirectoryName even when useFullPath is false and
-                        // the file goes to a bare name. With no DirectoryName, the file goes where the path says.
-                        if (!String.IsNullOrEmpty(DirectoryName) && !Directory.Exists(DirectoryName))
-                        {
-                            Directory.CreateDirectory(DirectoryName);
-                        }
-
                         // The file is always written as PNG, whatever extension the path carries.
                         bitmap.Save(d, ImageFormat.Png);
                     }
