@@ -251,7 +251,7 @@ namespace BRITEREX.ModelEx
             {
                 // Usage 0 with the managed pool keeps a system-memory copy, so Direct3D restores
                 // the texture after a device reset.
-                this.texture = Texture.FromBitmap(device, (Bitmap)bitmap, 0, Pool.Managed);
+                this.texture = Texture.FromBitmap(device, bitmap, 0, Pool.Managed);
             }
             catch (Exception) { return false; }
             return true;
