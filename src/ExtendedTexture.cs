@@ -228,10 +228,10 @@ namespace BRITEREX.ModelEx
             try
             {
             // With false, only the bare file name is used, resolved against the working directory.
-            String d = (useFullPath) ? FullPath : FileName;
+            String path = (useFullPath) ? FullPath : FileName;
             // Any load error, such as a missing file or a bad format, gives false, and the
             // previous texture is kept.
-            this.texture = TextureLoader.FromFile(device, d);
+            this.texture = TextureLoader.FromFile(device, path);
             
             }
             catch(Exception) { return false; }
@@ -283,15 +283,15 @@ namespace BRITEREX.ModelEx
             if (texture == null) { return false; }
             try
             {
-                String d = (useFullPath) ? FullPath : FileName;
-                GraphicsStream g;
-                SurfaceDescription s;
+                String path = (useFullPath) ? FullPath : FileName;
+                GraphicsStream stream;
+                SurfaceDescription description;
                 int pitch;
                 // Only mip level 0, the full-size image, is read, both here and in the description
                 // below. Only the 32-bit formats lie in memory as the bitmap reads them, so any
                 // other, such as a compressed one, is not saved.
-                s = texture.GetLevelDescription(0);
-                if (s.Format != Format.A8R8G8B8 && s.Format != Format.X8R8G8B8) { return false; }
+                description = texture.GetLevelDescription(0);
+                if (description.Format != Format.A8R8G8B8 && description.Format != Format.X8R8G8B8) { return false; }
                 // The directory is created from DirectoryName even when useFullPath is false and
                 // the file goes to a bare name. With no DirectoryName, the file goes where the path says.
                 if (!String.IsNullOrEmpty(DirectoryName) && !Directory.Exists(DirectoryName))
@@ -299,15 +299,15 @@ namespace BRITEREX.ModelEx
                     Directory.CreateDirectory(DirectoryName);
                 }
 
-                g = texture.LockRectangle(0, LockFlags.ReadOnly, out pitch);
+                stream = texture.LockRectangle(0, LockFlags.ReadOnly, out pitch);
                 try
                 {
                     // Each row takes the pitch that the lock gives, which may be padded past
                     // Width * 4. The bitmap reads the locked pixels, so the unlock waits for the save.
-                    using (Bitmap bitmap = new Bitmap(s.Width, s.Height, pitch, PixelFormat.Format32bppArgb, g.InternalData))
+                    using (Bitmap bitmap = new Bitmap(description.Width, description.Height, pitch, PixelFormat.Format32bppArgb, stream.InternalData))
                     {
                         // The file is always written as PNG, whatever extension the path carries.
-                        bitmap.Save(d, ImageFormat.Png);
+                        bitmap.Save(path, ImageFormat.Png);
                     }
                 }
                 finally
