@@ -287,8 +287,8 @@ namespace BRITEREX.ModelEx
                 GraphicsStream stream;
                 SurfaceDescription description;
                 int pitch;
-                // Only mip level 0, the full-size image, is read, both here and in the description
-                // below. Only the 32-bit formats lie in memory as the bitmap reads them, so any
+                // Only mip level 0, the full-size image, is read, both in the description here and
+                // in the lock below. Only the 32-bit formats lie in memory as the bitmap reads them, so any
                 // other, such as a compressed one, is not saved.
                 description = texture.GetLevelDescription(0);
                 if (description.Format != Format.A8R8G8B8 && description.Format != Format.X8R8G8B8) { return false; }
